@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using UnityEngine.InputSystem;
 
@@ -177,6 +178,7 @@ public class FPSController : MonoBehaviour
     {
         // Perform ground check
         isGrounded = Physics.CheckSphere(groundCheck.position, groundDistance, groundMask);
+        isGroundedCustom = isGrounded;
 
         if (isGrounded && verticalVelocity < 0)
         {
@@ -186,6 +188,7 @@ public class FPSController : MonoBehaviour
             if (!wasGrounded)
             {
                 footstepAudioSource.PlayOneShot(landSound);
+                StartCoroutine(CameraBob(-landBobAmount));
             }
         }
 
@@ -197,7 +200,7 @@ public class FPSController : MonoBehaviour
     {
         // Read movement input
         Vector2 moveInput = moveAction.action.ReadValue<Vector2>();
-        Vector3 move = transform.right * moveInput.x + transform.forward * moveInput.y;
+        Vector3 move = (transform.right * moveInput.x + transform.forward * moveInput.y) * currentSpeed;
 
         // Ground check
         if (isGroundedCustom && verticalVelocity <= 0f)
@@ -213,10 +216,12 @@ public class FPSController : MonoBehaviour
         move.y = verticalVelocity;
 
         // Apply movement
-        controller.Move(move * currentSpeed * Time.deltaTime);
+        controller.Move(move * Time.deltaTime);
 
         // Set walking animation
-        animator.SetBool("isWalking", moveInput.magnitude > 0);
+        isWalking = moveInput.magnitude > 0;
+        animator.SetBool("isWalking", isWalking);
+        PlayFootstepSound();
     }
 
     private void HandleMouseLook()
@@ -244,6 +249,8 @@ public class FPSController : MonoBehaviour
         {
             verticalVelocity = Mathf.Sqrt(jumpForce * -2f * gravity);
             animator.SetBool("isJumping", true);
+            footstepAudioSource.PlayOneShot(jumpSound);
+            StartCoroutine(CameraBob(jumpBobAmount));
         }
         else
         {
@@ -321,6 +328,17 @@ public class FPSController : MonoBehaviour
                 }
             }
         }
+    }
+
+    // Bob the camera by amount and back to no offset over bobDuration
+    private IEnumerator CameraBob(float amount)
+    {
+        for (float elapsed = 0f; elapsed < bobDuration; elapsed += Time.deltaTime)
+        {
+            bobOffset = Vector3.up * amount * (1f - Mathf.Abs(2f * elapsed / bobDuration - 1f));
+            yield return null;
+        }
+        bobOffset = Vector3.zero;
     }
 
     private void PlayFootstepSound()
