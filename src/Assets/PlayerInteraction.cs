@@ -58,6 +58,13 @@ public class PlayerInteraction : MonoBehaviour
                 return;
             }
 
+            QuestTriggerComplete questTrigger = hit.collider.GetComponent<QuestTriggerComplete>();
+            if (questTrigger != null)
+            {
+                questTrigger.Pickup();
+                return;
+            }
+
             LockableDoor lockableDoor = hit.collider.GetComponent<LockableDoor>();
             if (lockableDoor != null)
             {
@@ -76,6 +83,13 @@ public class PlayerInteraction : MonoBehaviour
             if (door != null)
             {
                 door.ToggleDoor();
+                return;
+            }
+
+            Interactable interactable = hit.collider.GetComponent<Interactable>();
+            if (interactable != null)
+            {
+                interactable.OnInteract.Invoke();
                 return;
             }
         }
