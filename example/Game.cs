@@ -193,6 +193,10 @@ public class Game
         wander.seatTransform = Make("Bench", null, 15f, 0f, -12f).transform;
         wander.bathroomArea = Make("Bathroom", null, 9f, 0f, -12f).transform;
         wander.doorLayer = 1 << DoorLayer;
+        // With a bathroom, Sit gets what Idle, Walk and Smoke leave: the defaults (0.4, 0.3, 0.3) leave nothing.
+        wander.idleChance = 0.3f;
+        wander.smokeChance = 0.2f;
+        wander.sitChance = 0.2f;
         wander.animator = bob.AddComponent<Animator>();
         bob.AddComponent<NPCHealth>().animator = wander.animator;
         GameObject backDoor = Make("Back Door", null, 12f, 0f, -9.5f);
