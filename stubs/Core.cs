@@ -141,7 +141,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
         public bool CompareTag(string tag) => gameObject.tag == tag;
     }
 
