@@ -205,9 +205,10 @@ public class JobTests
         play.Do("tap Advance", "click Accept");
         Assert.NotNull(QuestManager.Instance.GetQuestByName("Lost Book"));
         Assert.Equal("Lost Book", Text("Quest Title"));
-        play.Do("press Move 0 -1", "wait 20", "press Move 0 1", "wait 20", "release Move", "wait 30");
+        play.Do("press Move 0 -1", "wait 20");
+        Assert.True((player.position - stand).magnitude > 2f);
+        play.Do("press Move 0 1", "wait 20", "release Move", "wait 30");
         Assert.Contains("Wymagany quest 'Lost Book' nie został ukończony.", play.Out);
-        Assert.NotEqual(stand, player.position);
         QuestManager.Instance.CompleteQuest("Lost Book");
         play.Do("press Move 0 -1", "wait 20", "press Move 0 1", "wait 20", "release Move", "wait 40", "tap Advance");
         Assert.Equal("You found my book! Thank you.", Text("Line"));
@@ -311,9 +312,11 @@ public class JobTests
         string folder;
         using (Play first = new Play())
         {
+            UnityEngine.Random.InitState(33);
             first.AcceptQuest().Do("wait 300");
             (player, bob, folder) = (first["Player"].transform.position, first["Bob"].transform.position, first.Folder);
         }
+        Assert.True((bob - new Vector3(12f, 0f, -12f)).magnitude > 1f);
         string json = File.ReadAllText(Path.Combine(folder, "savegame.json"));
         Assert.Contains("\"npcID\": \"Bob\"", json);
         using Play second = new Play(folder);
