@@ -235,8 +235,7 @@ namespace UnityEngine
         // Sends OnApplicationQuit, then ends the scene: every object is destroyed and time starts again.
         public static void Quit()
         {
-            foreach (Behaviour b in GameObject.all.Where(g => g.live).SelectMany(g => g.components.OfType<Behaviour>()).ToList())
-                Engine.Send(b, "OnApplicationQuit");
+            foreach (Behaviour b in Engine.OnLiveObjects()) Engine.Send(b, "OnApplicationQuit");
             foreach (GameObject root in GameObject.all.Where(g => g.transform.parent == null).ToList())
                 Engine.DestroyNow(root);
             Engine.coroutines.Clear();
@@ -323,7 +322,8 @@ namespace UnityEngine
             }
         }
 
-        static List<Behaviour> Running() => GameObject.all.Where(g => g.live).SelectMany(g => g.components.OfType<Behaviour>()).Where(b => b.enabledLive).ToList();
+        internal static List<Behaviour> OnLiveObjects() => GameObject.all.Where(g => g.live).SelectMany(g => g.components.OfType<Behaviour>()).ToList();
+        static List<Behaviour> Running() => OnLiveObjects().Where(b => b.enabledLive).ToList();
 
         internal static void Step(Coroutine c)
         {
