@@ -39,6 +39,10 @@ public class InventoryManager : MonoBehaviour
         if (CurrentWeight + (item.weight * quantity) > maxWeight)
             return false;
 
+        // All or nothing: a stack that doesn't fit stays whole where it was
+        if (backpackSlots.Sum(s => s.CanAddItem(item) ? item.maxStack - s.quantity : 0) < quantity)
+            return false;
+
         // Try to stack existing items
         foreach (InventorySlot slot in backpackSlots)
         {

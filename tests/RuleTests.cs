@@ -29,6 +29,8 @@ public class RuleTests
         Assert.Null(Slot(2).item);
         Assert.True(inventory.AddItem(feather, 18));
         Assert.False(inventory.AddItem(feather));
+        Assert.False(inventory.AddItem(apple, 4));
+        Assert.Equal((2, 7f), (Slot(1).quantity, inventory.CurrentWeight));
     }
 
     [Fact]
