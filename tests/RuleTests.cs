@@ -120,6 +120,22 @@ public class RuleTests
     }
 
     [Fact]
+    public void NoDialogueStartsOverTheOneUnderWay()
+    {
+        using Play play = new Play();
+        DialogueTrigger trigger = play["Anna Talk Zone"].GetComponent<DialogueTrigger>();
+        List<DialogueLine> hi = Offering("Q").lines;
+        trigger.dialogues = new List<Dialogue> { new Dialogue { lines = hi, options = new List<DialogueOption> { new DialogueOption(), new DialogueOption() } }, new Dialogue { lines = hi } };
+        // Out of her zone and back in while she turns the player to her.
+        play.Do("tap Look -22.5", "press Move 0 1", "wait 13", "press Move 0 -1", "wait 3", "press Move 0 1", "wait 4", "release Move", "wait 40");
+        Assert.True(play["Dialogue"].activeSelf && trigger.currentDialogueIndex == 1);
+        // Interact pressed during her line and during the options.
+        trigger.requireKeyPress = true;
+        play.Do("tap Interact", "tap Advance", "tap Interact");
+        Assert.True(play["Options"].activeSelf && trigger.currentDialogueIndex == 1);
+    }
+
+    [Fact]
     public void LoadingWithoutASaveFileOnlyLogsAnError()
     {
         using Play play = new Play();

@@ -29,6 +29,7 @@ public class DialogueTrigger : MonoBehaviour
     public float rotationDuration = 0.5f; // Duration of the rotation
 
     private bool playerInRange = false; // Indicates whether the player is in range
+    private bool isRotating = false; // Indicates whether the player is being turned to the NPC
 
     [Header("Collider Toggle")]
     [Tooltip("Collider to disable when a quest isn't completed")]
@@ -44,6 +45,7 @@ public class DialogueTrigger : MonoBehaviour
     {
         interactAction.action.Disable();
         advanceDialogueAction.action.Disable();
+        isRotating = false; // Disabling stops the rotation coroutine
     }
 
     private void OnTriggerEnter(Collider other)
@@ -81,6 +83,11 @@ public class DialogueTrigger : MonoBehaviour
 
     private void TryStartDialogue()
     {
+        // Don't start a dialogue over the one under way (the turn, its lines, options or quest offer)
+        DialogueManager manager = DialogueManager.Instance;
+        if (isRotating || IsDialogueActive() || (manager != null && (manager.dialogueOptionsPanel.activeSelf || manager.questOfferPanel.activeSelf)))
+            return;
+
         if (dialogues == null || dialogues.Count == 0)
         {
             Debug.LogWarning("No dialogues assigned to this NPC.");
@@ -162,6 +169,7 @@ public class DialogueTrigger : MonoBehaviour
         Quaternion startRotation = player.rotation;
         Quaternion targetRotation = Quaternion.LookRotation(directionToNPC);
 
+        isRotating = true;
         float elapsed = 0f;
         while (elapsed < rotationDuration)
         {
@@ -171,6 +179,7 @@ public class DialogueTrigger : MonoBehaviour
         }
 
         player.rotation = targetRotation; // Ensure final rotation
+        isRotating = false;
 
         DialogueManager.Instance?.StartDialogue(dialogue);
     }
