@@ -50,7 +50,9 @@ public class QuestManager : MonoBehaviour
             Destroy(gameObject);
             return;
         }
-        audioSource = GetComponent<AudioSource>() ?? gameObject.AddComponent<AudioSource>();
+        audioSource = GetComponent<AudioSource>();
+        if (audioSource == null) // Unity's == null, which ?? skips
+            audioSource = gameObject.AddComponent<AudioSource>();
     }
 
     public void AddQuest(Quest quest)
