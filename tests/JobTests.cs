@@ -246,6 +246,9 @@ public class JobTests
         play.AcceptQuest().BackToStart().Do("tap Look -45", "press Move 0 1", "wait 25", "release Move");
         Assert.Contains("[timeline] Cutscene Zone plays", play.Out);
         Assert.True(QuestManager.Instance.IsQuestCompleted("Lost Book"));
+        // Out of the zone and back in while it plays: the quest was completed once.
+        play.Do("press Move 0 -1", "wait 10", "press Move 0 1", "wait 10", "release Move");
+        Assert.Equal(1, play.Count("Quest triggered to complete"));
         play.Do("wait 50");
         Assert.True(play["Cutscene Zone"] == null);
     }

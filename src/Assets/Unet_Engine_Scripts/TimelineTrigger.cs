@@ -42,16 +42,16 @@ public class TimelineTrigger : MonoBehaviour
             {
                 Debug.LogError("PlayableDirector (timeline) is not assigned.");
             }
-        }
 
-        if (QuestManager.Instance != null)
-        {
-            QuestManager.Instance.CompleteQuest(questNameToComplete);
-            Debug.Log($"Quest triggered to complete: {questNameToComplete}");
-        }
-        else
-        {
-            Debug.LogError("QuestManager instance not found!");
+            if (QuestManager.Instance != null)
+            {
+                QuestManager.Instance.CompleteQuest(questNameToComplete);
+                Debug.Log($"Quest triggered to complete: {questNameToComplete}");
+            }
+            else
+            {
+                Debug.LogError("QuestManager instance not found!");
+            }
         }
     }
 
