@@ -261,7 +261,8 @@ public class JobTests
         Transform bob = play["Bob"].transform, door = play["Back Door"].transform;
         Animator animator = play["Bob"].GetComponent<Animator>();
         bool At(string place) => (bob.position - play[place].transform.position).magnitude < 0.01f;
-        bool walked = false, sat = false, smoked = false, waypoint = false, doorMoved = false;
+        bool walked = false, sat = false, smoked = false, waypoint = false, doorMoved = false, doorTurnedBack = false;
+        float doorAngle = 0f;
         for (int i = 0; i < 1000; i++)
         {
             play.Do("wait 1");
@@ -269,9 +270,12 @@ public class JobTests
             sat |= At("Bench") && animator.GetBool("isSitting");
             smoked |= At("Bathroom") && animator.GetBool("isSmoking");
             waypoint |= At("Waypoint North") || At("Waypoint South");
-            doorMoved |= Quaternion.Angle(door.rotation, Quaternion.identity) > 1f;
+            float angle = Quaternion.Angle(door.rotation, Quaternion.identity);
+            doorMoved |= angle > 1f;
+            doorTurnedBack |= angle < doorAngle - 0.01f; // Bob only opens the door ahead of him
+            doorAngle = angle;
         }
-        Assert.True(walked && sat && smoked && waypoint && doorMoved, $"{walked} {sat} {smoked} {waypoint} {doorMoved}");
+        Assert.True(walked && sat && smoked && waypoint && doorMoved && !doorTurnedBack, $"{walked} {sat} {smoked} {waypoint} {doorMoved} {doorTurnedBack}");
     }
 
     [Fact]

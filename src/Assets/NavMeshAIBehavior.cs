@@ -233,7 +233,7 @@ public class NavMeshAIBehavior : MonoBehaviour
             Door door = hit.collider.GetComponent<Door>();
             if (door != null)
             {
-                door.ToggleDoor();
+                door.OpenDoor(); // Hit every frame while ahead, so open it rather than toggle it
             }
         }
     }
