@@ -79,7 +79,6 @@ public class FPSController : MonoBehaviour
 
     private CharacterController controller;
     private float pitch;
-    private bool isGroundedCustom;
     private bool movementLocked = false;
     private bool isSmoking;
     public static FPSController Instance { get; private set; } // Singleton instance
@@ -178,7 +177,6 @@ public class FPSController : MonoBehaviour
     {
         // Perform ground check
         isGrounded = Physics.CheckSphere(groundCheck.position, groundDistance, groundMask);
-        isGroundedCustom = isGrounded;
 
         if (isGrounded && verticalVelocity < 0)
         {
@@ -203,7 +201,7 @@ public class FPSController : MonoBehaviour
         Vector3 move = (transform.right * moveInput.x + transform.forward * moveInput.y) * currentSpeed;
 
         // Ground check
-        if (isGroundedCustom && verticalVelocity <= 0f)
+        if (isGrounded && verticalVelocity <= 0f)
         {
             verticalVelocity = -0.5f;
         }
@@ -245,7 +243,7 @@ public class FPSController : MonoBehaviour
 
     private void HandleJump()
     {
-        if (isGroundedCustom && jumpAction.action.WasPressedThisFrame())
+        if (isGrounded && jumpAction.action.WasPressedThisFrame())
         {
             verticalVelocity = Mathf.Sqrt(jumpForce * -2f * gravity);
             animator.SetBool("isJumping", true);
