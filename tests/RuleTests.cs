@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// The rules the jobs rest on, and their error paths.
+// The rules the features rest on, and their error paths.
 public class RuleTests
 {
     static Item NewItem(float weight, int maxStack)

@@ -7,8 +7,8 @@ using UnityEngine.Playables;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// One short test a job, through the example's scene and commands.
-public class JobTests
+// One short test for each feature of the game, played through the example's scene and commands.
+public class FeatureTests
 {
     static string Text(string name) => Object.FindObjectsOfType<TMP_Text>().FirstOrDefault(t => t.name == name)?.text;
     static UISlot[] Slots => Object.FindObjectsOfType<UISlot>();
