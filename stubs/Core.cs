@@ -235,7 +235,7 @@ namespace UnityEngine
         // Sends OnApplicationQuit, then ends the scene: every object is destroyed and time starts again.
         public static void Quit()
         {
-            foreach (Behaviour b in Engine.OnLiveObjects()) Engine.Send(b, "OnApplicationQuit");
+            foreach (Behaviour b in Engine.LiveBehaviours()) Engine.Send(b, "OnApplicationQuit");
             foreach (GameObject root in GameObject.all.Where(g => g.transform.parent == null).ToList())
                 Engine.DestroyNow(root);
             Engine.coroutines.Clear();
@@ -322,8 +322,8 @@ namespace UnityEngine
             }
         }
 
-        internal static List<Behaviour> OnLiveObjects() => GameObject.all.Where(g => g.live).SelectMany(g => g.components.OfType<Behaviour>()).ToList();
-        static List<Behaviour> Running() => OnLiveObjects().Where(b => b.enabledLive).ToList();
+        internal static List<Behaviour> LiveBehaviours() => GameObject.all.Where(g => g.live).SelectMany(g => g.components.OfType<Behaviour>()).ToList();
+        static List<Behaviour> Running() => LiveBehaviours().Where(b => b.enabledLive).ToList();
 
         internal static void Step(Coroutine c)
         {
